@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+// the game's singletons are process-wide: one running game serves every test, one test at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// starts the game once as the example does (saved data preset to goldNum=42), and taps as a player would
+static class Game
+{
+	public static string PrefsFile { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
+
+	public static void Start()
+	{
+		if (Application.persistentDataPath.Contains("wuzi-tests"))
+			return;
+		string dir = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(dir, "src/Assets")))
+			dir = Path.GetDirectoryName(dir);
+		Application.dataPath = Path.Combine(dir, "src/Assets");
+		Application.persistentDataPath = Directory.CreateTempSubdirectory("wuzi-tests").FullName;
+		File.WriteAllText(PrefsFile, "goldNum=42\n");
+		Player.AddScene("Main", () => new GameObject("Main").AddComponent<MainScene>());
+		new GameObject("Start").AddComponent<StartScene>();
+		for (int i = 0; i < 50 && UnityEngine.Object.FindObjectsOfType(typeof(MainPanel)).Length == 0; i++)
+			Player.RunFrame();
+	}
+
+	// a node of an open panel's view, by its path in the view
+	public static Transform Node<T>(string path) where T : UIScene
+	{
+		return UIManager.Instance.FindScene<T>().transform.GetChild(0).Find(path);
+	}
+
+	public static void Tap(Vector2 point)
+	{
+		EventSystem.current.Tap(point);
+		Player.RunFrame();
+	}
+
+	public static void Tap<T>(string path) where T : UIScene { Tap(Node<T>(path).position); }
+
+	// a playing sound's clip name, or null
+	public static string Playing(int channel)
+	{
+		AudioSource s = SoundSystem.Instance.transform.Find(channel + "_[Channel]").GetComponent<AudioSource>();
+		return s.isPlaying ? s.clip.name : null;
+	}
+
+	public static bool IsPlaying(string sound)
+	{
+		foreach (AudioSource s in SoundSystem.Instance.GetComponentsInChildren<AudioSource>())
+			if (s.isPlaying && s.clip.name == sound)
+				return true;
+		return false;
+	}
+}
