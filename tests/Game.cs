@@ -43,13 +43,6 @@ static class Game
 
 	public static void Tap<T>(string path) where T : UIScene { Tap(Node<T>(path).position); }
 
-	// a playing sound's clip name, or null
-	public static string Playing(int channel)
-	{
-		AudioSource s = SoundSystem.Instance.transform.Find(channel + "_[Channel]").GetComponent<AudioSource>();
-		return s.isPlaying ? s.clip.name : null;
-	}
-
 	public static bool IsPlaying(string sound)
 	{
 		foreach (AudioSource s in SoundSystem.Instance.GetComponentsInChildren<AudioSource>())

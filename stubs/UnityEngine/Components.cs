@@ -83,8 +83,8 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		public float volume = 1;
 		public AudioRolloffMode rolloffMode;
-		public float time;
 		public bool isPlaying { get; private set; }
+		float time;
 
 		public void Play()
 		{

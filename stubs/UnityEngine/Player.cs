@@ -23,7 +23,6 @@ namespace UnityEngine
 		public static void RunFrame()
 		{
 			Time.deltaTime = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
-			Time.time += Time.deltaTime;
 			List<Component> all = live.Where(g => g.activeInHierarchy).SelectMany(g => g.components).ToList();
 			foreach (MonoBehaviour b in Running(all))
 			{
@@ -76,7 +75,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float time { get; internal set; }
 	}
 
 	public enum RuntimePlatform { LinuxPlayer, Android }
