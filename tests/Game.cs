@@ -13,10 +13,13 @@ static class Game
 {
 	public static string PrefsFile { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
 
+	static bool started;
+
 	public static void Start()
 	{
-		if (Application.persistentDataPath.Contains("wuzi-tests"))
+		if (started)
 			return;
+		started = true;
 		string dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "src/Assets")))
 			dir = Path.GetDirectoryName(dir);
