@@ -40,14 +40,19 @@ public class BoardTests : IDisposable
 		return Enumerable.Range(0, g.childCount).Select(g.GetChild).Where(t => t.gameObject.activeSelf).Select(t => (Vector2)t.position).ToArray();
 	}
 
-	static bool BlackTurn { get { return Game.Node<WuziMain>("ImgBlack").gameObject.activeSelf && !Game.Node<WuziMain>("ImgWhite").gameObject.activeSelf; } }
+	// the turn marker of the side to play shows, the other's is hidden
+	static void AssertTurn(bool black)
+	{
+		Assert.Equal(black, Game.Node<WuziMain>("ImgBlack").gameObject.activeSelf);
+		Assert.Equal(!black, Game.Node<WuziMain>("ImgWhite").gameObject.activeSelf);
+	}
 
 	[Fact]
 	public void MainPanelButtonOpensTheBoardWithItsSound()
 	{
 		Assert.NotNull(UIManager.Instance.FindScene<WuziMain>());
 		Assert.True(Game.IsPlaying("btn"));
-		Assert.True(BlackTurn);
+		AssertTurn(true);
 		Assert.Empty(Stones("GroupBlack"));
 	}
 
@@ -59,7 +64,7 @@ public class BoardTests : IDisposable
 		Assert.Equal(new[] { Point(7, 7) }, Stones("GroupBlack"));
 		Assert.True(stone.color.a < 1);
 		Assert.Equal(Point(7, 7), (Vector2)Game.Node<WuziMain>("ImgCell/Now").position);
-		Assert.False(BlackTurn);
+		AssertTurn(false);
 		Assert.True(Game.IsPlaying("moves"));
 
 		Game.Tap(Point(7, 8));
@@ -69,7 +74,7 @@ public class BoardTests : IDisposable
 
 		Place(7, 8);
 		Assert.Equal(new[] { Point(7, 8) }, Stones("GroupWhite"));
-		Assert.True(BlackTurn);
+		AssertTurn(true);
 	}
 
 	[Fact]
@@ -82,7 +87,7 @@ public class BoardTests : IDisposable
 		Player.RunSeconds(0.6f);
 		Assert.Equal(new[] { corner }, Stones("GroupBlack"));
 		Assert.Empty(Stones("GroupWhite"));
-		Assert.False(BlackTurn);
+		AssertTurn(false);
 	}
 
 	[Theory]
@@ -137,7 +142,7 @@ public class BoardTests : IDisposable
 			Game.Tap<FinishPanel>("Image/btn");
 			Assert.Null(UIManager.Instance.FindScene<FinishPanel>());
 			Assert.Empty(Stones("GroupBlack"));
-			Assert.True(BlackTurn);
+			AssertTurn(true);
 			SysInfoPanel toast = UIManager.Instance.FindScene<SysInfoPanel>();
 			if (toast)
 			{
@@ -160,7 +165,7 @@ public class BoardTests : IDisposable
 		Game.Tap<WuziMain>("btnBack2");
 		Assert.Empty(Stones("GroupWhite"));
 		Assert.Equal(new[] { Point(5, 5) }, Stones("GroupBlack"));
-		Assert.False(BlackTurn);
+		AssertTurn(false);
 		Place(5, 6);
 		Assert.Equal(new[] { Point(5, 6) }, Stones("GroupWhite"));
 	}
@@ -174,7 +179,7 @@ public class BoardTests : IDisposable
 		Game.Tap<WuziMain>("btnBack1");
 		Assert.Empty(Stones("GroupBlack"));
 		Assert.Empty(Stones("GroupWhite"));
-		Assert.True(BlackTurn);
+		AssertTurn(true);
 		Place(5, 6);
 		Assert.Equal(new[] { Point(5, 6) }, Stones("GroupBlack"));
 	}

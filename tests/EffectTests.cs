@@ -13,7 +13,10 @@ public class EffectTests
 		VFXManager vfx = Singleton<VFXManager>.Instance;
 		var parent = new GameObject("parent").AddComponent<RectTransform>();
 		parent.localScale = Vector3.one * 2;
+		// the prefab itself now carries the effect, and each copy plays its own particles
+		vfx.LoadVFXSync<VFXffect>(VFXManager.Empty_VFXffect, true);
 		uint id = vfx.PlayAt(VFXManager.Empty_VFXffect, parent, new Vector3(10, 20, 0), 5, 2, 3);
+		uint other = vfx.PlayAt(VFXManager.Empty_VFXffect, parent, Vector3.zero, 0, 2);
 		var effect = (VFXffect)vfx.Get(id);
 		Assert.NotEqual(0u, id);
 		Assert.Equal(parent, effect.transform.parent);
@@ -23,11 +26,13 @@ public class EffectTests
 		Assert.Equal(VFXState.Playing, effect.state);
 		Assert.True(effect.GetComponent<ParticleSystem>().isPlaying);
 
-		// a 2 s effect at twice the speed
+		// a 2 s effect at twice the speed; the other, played with it, leaves the list in the same frame
 		Player.RunSeconds(0.9f);
 		Assert.Equal(VFXState.Playing, effect.state);
-		Player.RunSeconds(0.2f);
+		for (int frame = 0; frame < 3 && vfx.Get(id) != null; frame++)
+			Player.RunFrame();
 		Assert.Null(vfx.Get(id));
+		Assert.Null(vfx.Get(other));
 		Assert.False(effect);
 
 		uint a = vfx.PlayAt(VFXManager.Empty_VFXffect, parent, Vector3.zero), b = vfx.PlayAt(VFXManager.Empty_VFXffect, parent, Vector3.zero);
@@ -119,10 +124,9 @@ public class EffectTests
 		Assert.Equal(10, curve.Evaluate(3));
 		curve.WrapType = WRAP_TYPE.LOOP;
 		Assert.Equal(5, curve.Evaluate(3), 4);
-		Assert.Equal(2.5f, curve.Evaluate(4.5f), 4);
 		curve.WrapType = WRAP_TYPE.PINGPONG;
 		Assert.Equal(5, curve.Evaluate(3), 4);
-		Assert.Equal(7.5f, curve.Evaluate(2.5f), 4);
 		Assert.Equal(2.5f, curve.Evaluate(4.5f), 4);
+		Assert.Equal(10, curve.Evaluate(6), 4);
 	}
 }

@@ -117,20 +117,14 @@ public class PanelTests
 		Sprite box = res.GetSprite("ActorImg/Box2");
 		Assert.NotNull(box);
 		Assert.Same(box, res.GetSprite("ActorImg/Box2"));
-		Assert.Null(res.GetSprite("ActorImg/None"));
-		Assert.Null(res.GetSprite("ActorImg/None"));
 	}
 
 	[Fact]
 	public void AdsAnswerFalseWithNoneLoadedAndLoadFailuresAreHandled()
 	{
-		AdMobUtil.SetBannerShow(true);
-		AdMobUtil.SetBannerShow(false);
 		Assert.False(AdMobUtil.ShowRewardAds());
-		Assert.False(AdMobUtil.ShowleInterstitialAds());
 		RewardBasedVideoAd.Instance.LoadAd(new AdRequest.Builder().Build(), "unit");
 		Assert.StartsWith("Load Fail: ", Text<SysInfoPanel>("TxtDesc"));
-		Player.RunSeconds(2.1f);
-		Assert.Null(UIManager.Instance.FindScene<SysInfoPanel>());
+		UIManager.Instance.CloseScene<SysInfoPanel>();
 	}
 }

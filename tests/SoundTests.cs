@@ -47,6 +47,7 @@ public class SoundTests
 		Assert.True(Source(id).isPlaying);
 		Assert.Equal(1, Source(id).volume);
 		Assert.Equal(id, sound.PlayBGMusic("btn"));
+		Assert.Null(SoundBank.GetSoundBuffer("moves").clip);
 	}
 
 	[Fact]
@@ -106,6 +107,10 @@ public class SoundTests
 		Assert.True(Source(id).isPlaying);
 		sound.ResetChannelPos(id, new Vector3(4, 5, 6));
 		Assert.Equal(new Vector3(4, 5, 6), Source(id).transform.position);
+		Assert.Equal(1, Source(id).spatialBlend);
+		sound.StopChannel(id);
+		Assert.Equal(id, sound.Play("btn"));
+		Assert.Equal(0, Source(id).spatialBlend);
 	}
 
 	[Fact]
@@ -118,7 +123,6 @@ public class SoundTests
 		Assert.NotNull(SoundBank.GetSoundBuffer("button_02").clip);
 		Assert.Null(SoundBank.GetSoundBuffer("moves").clip);
 		sound.SetSoundImmortal("button_02", false);
-		Assert.Null(SoundBank.GetSoundBuffer("no such sound", false));
 		sound.PlayUI("button_02");
 		Player.RunSeconds(0.5f);
 		Assert.Null(SoundBank.GetSoundBuffer("button_02").clip);

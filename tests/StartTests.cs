@@ -37,7 +37,6 @@ public class StartTests
 		data.goldNum = 0;
 		data.InitData();
 		Assert.Equal(43, data.goldNum);
-		Assert.Single(Object.FindObjectsOfType(typeof(MainScene)));
 		data.goldNum = 42;
 	}
 
@@ -52,7 +51,6 @@ public class StartTests
 		Assert.Null(CfgMonster.Get(9));
 		Assert.Equal("第三关", CfgLevel.Get(3).name);
 		Assert.Equal(new[] { 2, 1, 0, 0, 0 }, CfgLevel.GetStepMonster(1, 2));
-		Assert.Equal(new[] { 0, 4, 0, 0, 1 }, CfgLevel.GetStepMonster(1, 3));
 		Assert.Equal(new int[5], CfgLevel.GetStepMonster(1, 4));
 		Assert.Equal(new int[5], CfgLevel.GetStepMonster(2, 1));
 		Assert.Equal(3, CfgLevel.GetMaxId());

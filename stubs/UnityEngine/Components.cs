@@ -82,6 +82,7 @@ namespace UnityEngine
 		public bool loop;
 		public bool playOnAwake = true;
 		public float volume = 1;
+		public float spatialBlend;
 		public AudioRolloffMode rolloffMode;
 		public bool isPlaying { get; private set; }
 		float time;

@@ -83,7 +83,7 @@ namespace UnityEngine
 	{
 		public static int targetFrameRate = -1;
 		public static string dataPath = "Assets";
-		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Wuzi");
+		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "Wuzi");
 		public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 	}

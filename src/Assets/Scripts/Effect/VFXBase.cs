@@ -31,6 +31,11 @@ namespace PelroTo
 			id = ++lastId;
 		}
 
+		void Awake()
+		{
+			CacheComponents();
+		}
+
 		public virtual void OnSpawned()
 		{
 			state = VFXState.None;

@@ -120,6 +120,7 @@ public class VFXManager : Singleton<VFXManager>
 			if (vfx != null && vfx.state == VFXState.Finished)
 			{
 				Unload(vfx);
+				i --;
 			}
 		}
 	}

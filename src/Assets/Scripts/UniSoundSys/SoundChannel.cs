@@ -31,7 +31,8 @@ namespace UniSound
 
 		public void SetWaitPlayData(SoundBuffer buffer, bool is3D, float fadeIn, float waitTime, float waitLoadTime, Vector3 position, bool loop, int tag)
 		{
-			audioSource.Stop();
+			if (isPlaying)
+				Stop();
 			this.buffer = buffer;
 			this.fadeIn = fadeIn;
 			this.waitTime = waitTime;
@@ -40,6 +41,7 @@ namespace UniSound
 			fadeTime = 0;
 			audioSource.loop = loop;
 			SetPosition(is3D ? position : Vector3.zero);
+			audioSource.spatialBlend = is3D ? 1 : 0;
 			currPlaySoundName = buffer.name;
 			isPlaying = true;
 			waiting = true;

@@ -30,7 +30,7 @@ namespace Xft
                 }
                 else
                 {
-                    var intPart = Mathf.CeilToInt(percent);
+                    var intPart = Mathf.FloorToInt(percent) + 1;
                     var intPart2 = Mathf.FloorToInt(percent);
                     if (intPart % 2 == 0)
                     {
