@@ -10,9 +10,10 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-static class Program
+public static class Program
 {
-	static void Main()
+	// the first scene, then frames until the main panel is up (at most 50); the tests start the game here too
+	public static void Start()
 	{
 		string dir = AppContext.BaseDirectory;
 		while (!Directory.Exists(Path.Combine(dir, "src/Assets")))
@@ -21,8 +22,13 @@ static class Program
 		Screen.SetResolution(750, 1334, false);
 		Player.AddScene("Main", () => new GameObject("Main").AddComponent<MainScene>());
 		new GameObject("Start").AddComponent<StartScene>();
-		while (UnityEngine.Object.FindObjectsOfType(typeof(MainPanel)).Length == 0)
+		for (int i = 0; i < 50 && UnityEngine.Object.FindObjectsOfType(typeof(MainPanel)).Length == 0; i++)
 			Player.RunFrame();
+	}
+
+	static void Main()
+	{
+		Start();
 		Print(EventSystem.current.transform, "");
 
 		string line;

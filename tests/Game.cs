@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UI;
 using UnityEngine;
@@ -8,7 +7,7 @@ using Xunit;
 // the game's singletons are process-wide: one running game serves every test, one test at a time
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// starts the game once as the example does (saved data preset to goldNum=42), and taps as a player would
+// starts the game once through the example's start (saved data preset to goldNum=42), and taps as a player would
 static class Game
 {
 	public static string PrefsFile { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
@@ -20,16 +19,9 @@ static class Game
 		if (started)
 			return;
 		started = true;
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "src/Assets")))
-			dir = Path.GetDirectoryName(dir);
-		Application.dataPath = Path.Combine(dir, "src/Assets");
 		Application.persistentDataPath = Directory.CreateTempSubdirectory("wuzi-tests").FullName;
 		File.WriteAllText(PrefsFile, "goldNum=42\n");
-		Player.AddScene("Main", () => new GameObject("Main").AddComponent<MainScene>());
-		new GameObject("Start").AddComponent<StartScene>();
-		for (int i = 0; i < 50 && UnityEngine.Object.FindObjectsOfType(typeof(MainPanel)).Length == 0; i++)
-			Player.RunFrame();
+		Program.Start();
 	}
 
 	// a node of an open panel's view, by its path in the view
