@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using Config;
 using UI;
@@ -59,11 +60,21 @@ public class StartTests
 		configs.UnInitialize();
 		Assert.False(configs.hasInit);
 		Assert.Null(CfgLevel.listAll);
+		// stopped while loading: the next Update loads nothing
+		configs.Initialize();
+		configs.UnInitialize();
+		configs.Update();
+		Assert.Null(CfgBullet.listAll);
+		// a locale with a decimal comma still reads the tables' dots
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		configs.Initialize();
 		for (int i = 0; i < 4; i++)
 			configs.Update();
+		CultureInfo.CurrentCulture = culture;
 		Assert.True(configs.hasInit);
 		Assert.Equal(2, CfgItem.listAll.Count);
+		Assert.Equal(2.5f, CfgBullet.Get(2).growth);
 	}
 
 	class CountCmd : BaseCmd

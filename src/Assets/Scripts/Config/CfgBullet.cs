@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Config
 {
@@ -36,7 +37,7 @@ namespace Config
                 cfg.icon = items[2].Trim();
                 cfg.desc = items[3].Trim();
                 cfg.power = int.Parse(items[4].Trim());
-                cfg.growth = float.Parse(items[5].Trim());
+                cfg.growth = float.Parse(items[5].Trim(), CultureInfo.InvariantCulture);
                 cfg.unlock_level = int.Parse(items[6].Trim());
                 cfg.unlock_cost = int.Parse(items[7].Trim());
                 cfg.skill_desc = items[8].Trim();

@@ -40,6 +40,11 @@ namespace Config
 		{
 			hasInit = false;
 			listFile = null;
+			if(www != null)
+			{
+				www.Dispose();
+				www = null;
+			}
 
 			CfgBullet.UnInitialize();
 			CfgItem.UnInitialize();
