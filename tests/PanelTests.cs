@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GoogleMobileAds.Api;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -122,8 +121,8 @@ public class PanelTests
 	[Fact]
 	public void AdsAnswerFalseWithNoneLoadedAndLoadFailuresAreHandled()
 	{
+		// none loaded: one is asked for, and its failed load is shown
 		Assert.False(AdMobUtil.ShowRewardAds());
-		RewardBasedVideoAd.Instance.LoadAd(new AdRequest.Builder().Build(), "unit");
 		Assert.StartsWith("Load Fail: ", Text<SysInfoPanel>("TxtDesc"));
 		UIManager.Instance.CloseScene<SysInfoPanel>();
 	}

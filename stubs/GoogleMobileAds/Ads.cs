@@ -56,6 +56,7 @@ namespace GoogleMobileAds.Api
 		public InterstitialAd(string adUnitId) { }
 		public event EventHandler<EventArgs> OnAdClosed;
 		public void LoadAd(AdRequest request) { Fail(); }
+		public void Destroy() { }
 	}
 
 	public class BannerView : AdBase

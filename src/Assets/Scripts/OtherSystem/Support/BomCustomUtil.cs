@@ -65,6 +65,10 @@ public static class AdMobUtil
 	    {
 		    rewardAd.Show();
 	    }
+	    else
+	    {
+		    RequestReward();
+	    }
 	    
 	    return result;
     }
@@ -105,6 +109,10 @@ public static class AdMobUtil
 
     private static void HandleInterstitialOnAdClosed(object sender, EventArgs args)
     {
+	    interstitialAd.Destroy();
+	    interstitialAd = new InterstitialAd(interstitialUnitId);
+	    interstitialAd.OnAdFailedToLoad += HandleInterstitialOnAdFailedToLoad;
+	    interstitialAd.OnAdClosed += HandleInterstitialOnAdClosed;
 	    RequestInterstitial();
     }
 
