@@ -13,8 +13,17 @@ public class EffectTests
 		VFXManager vfx = Singleton<VFXManager>.Instance;
 		var parent = new GameObject("parent").AddComponent<RectTransform>();
 		parent.localScale = Vector3.one * 2;
-		// the prefab itself now carries the effect, and each copy plays its own particles
-		vfx.LoadVFXSync<VFXffect>(VFXManager.Empty_VFXffect, true);
+		// the path is under the VFX root unless asked otherwise; what is loaded is a copy, and the prefab stays bare
+		Assert.Null(vfx.LoadVFXSync<VFXffect>(VFXManager.Empty_VFXffect, true));
+		VFXffect loaded = vfx.LoadVFXSync<VFXffect>(VFXManager.Empty_VFXffect, false);
+		Assert.Null(((GameObject)Resources.Load(VFXManager.Empty_VFXffect)).GetComponent<VFXffect>());
+		// a copy of an object that carries its effect plays its own particles
+		VFXffect copy = Object.Instantiate(loaded.gameObject).GetComponent<VFXffect>();
+		copy.Play(true, true, true);
+		Assert.True(copy.GetComponent<ParticleSystem>().isPlaying);
+		Assert.False(loaded.GetComponent<ParticleSystem>().isPlaying);
+		vfx.Unload(loaded);
+		Object.Destroy(copy.gameObject);
 		uint id = vfx.PlayAt(VFXManager.Empty_VFXffect, parent, new Vector3(10, 20, 0), 5, 2, 3);
 		uint other = vfx.PlayAt(VFXManager.Empty_VFXffect, parent, Vector3.zero, 0, 2);
 		var effect = (VFXffect)vfx.Get(id);

@@ -52,7 +52,7 @@ public class VFXManager : Singleton<VFXManager>
 
 		if (prefab != null)
 		{
-			T vfx = Require<T>(prefab.gameObject);
+			T vfx = Require<T>(Object.Instantiate(prefab.gameObject));
 			if(vfx != null)
 			{
 				EnCache(vfx);
@@ -65,6 +65,8 @@ public class VFXManager : Singleton<VFXManager>
 	// 加载预制体
 	Transform LoadPrefab(string prefabPath, bool withPathRoot = true, Type type = null)
 	{
+		if (withPathRoot)
+			prefabPath = Root + "/" + prefabPath;
 		var prefab = UnityEngine.Resources.Load(prefabPath) as GameObject;
 		return prefab == null ? null : prefab.transform;
 	}
