@@ -95,7 +95,7 @@ public class EffectTests
 		Assert.Equal(new[] { 8, 8, 8, 8 }, new[] { go.layer, ps.gameObject.layer, renderer.gameObject.layer, collider.gameObject.layer });
 		cache.EnableAllRenderers(false);
 		Assert.False(renderer.enabled);
-		cache.ActiceAllVfx(false);
+		cache.ActiveAllVfx(false);
 		Assert.False(ps.gameObject.activeSelf);
 		Assert.False(ps.isPlaying);
 		Object.Destroy(go);

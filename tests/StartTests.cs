@@ -14,7 +14,7 @@ public class StartTests
 	public void StartLoadsEverythingThenTheMainSceneWithItsPanel()
 	{
 		Assert.Equal(15, Application.targetFrameRate);
-		Assert.False(AdMobUtil.ShowleInterstitialAds());
+		Assert.False(AdMobUtil.ShowInterstitialAds());
 		Assert.True(Singleton<ConfigManager>.Instance.hasInit);
 		Assert.Equal(2, CfgMonster.listAll.Count);
 		Assert.NotNull(SoundSystem.emptyAudioClip);

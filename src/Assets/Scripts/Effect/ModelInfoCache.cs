@@ -84,10 +84,10 @@ namespace PelroTo
 		void Awake()
 		{
 			m_transform = base.transform;
-			ActiceAllVfx(true);
+			ActiveAllVfx(true);
 		}
 
-		public void ActiceAllVfx(bool active)
+		public void ActiveAllVfx(bool active)
 		{
 			if (m_particleSystems == null)
 				return;

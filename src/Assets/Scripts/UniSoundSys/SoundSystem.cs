@@ -81,7 +81,7 @@ public class SoundSystem : MonoBehaviour
 	}
 
 
-	public int Play(string soundName, float waitTime = 0, bool id3D = false, float posX = 0, float posY = 0, float posZ = 0, 
+	public int Play(string soundName, float waitTime = 0, bool is3D = false, float posX = 0, float posY = 0, float posZ = 0, 
 		float waitLoadTime = 0.5f, bool loop = false)
 	{
 		if (_isMuteOtherMusic)
@@ -100,7 +100,7 @@ public class SoundSystem : MonoBehaviour
 			return -1;
 
 		sndChannel.playingType = ChannelPlayType.Normal;
-		sndChannel.SetWaitPlayData(sb, id3D, 0, waitTime, waitLoadTime, id3D ? new Vector3(posX, posY, posZ) : Vector3.zero, loop, 0);
+		sndChannel.SetWaitPlayData(sb, is3D, 0, waitTime, waitLoadTime, is3D ? new Vector3(posX, posY, posZ) : Vector3.zero, loop, 0);
 
 		return sndChannel.id;
 	}

@@ -73,7 +73,7 @@ public static class AdMobUtil
 	    return result;
     }
 
-    public static bool ShowleInterstitialAds()
+    public static bool ShowInterstitialAds()
     {
 	    var result = interstitialAd.IsLoaded();
 

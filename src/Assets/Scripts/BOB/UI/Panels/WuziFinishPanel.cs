@@ -37,14 +37,14 @@ public class FinishPanel : UI.UIScene
 		var wuziScene = Singleton<UI.UIManager>.Instance.FindScene<WuziMain>();
 		if (wuziScene)
 		{
-			wuziScene.ReSart();
+			wuziScene.ReStart();
 		}
 
 		AdCount += 1;
 		if (AdCount >= 3)
 		{
 			AdCount = 0;
-			if(!AdMobUtil.ShowleInterstitialAds())
+			if(!AdMobUtil.ShowInterstitialAds())
 			{
 				SysInfoPanel.OpenWith("广告未加载成功！", 1f);
 			}

@@ -99,7 +99,7 @@ public class WuziMain : UI.UIScene
 	    SoundSystem.Instance.PlayUI("btn");
 	    if (currTurnIndex > 0)
 	    {
-		    ReSart();
+		    ReStart();
 	    }
     }
 
@@ -147,7 +147,7 @@ public class WuziMain : UI.UIScene
 			UpdateShowState();
 		}
 
-		public void ReSart()
+		public void ReStart()
     {
 	    for (int i = 0; i < listBlackChess.Count; i++)
 	    {
