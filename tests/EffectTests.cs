@@ -14,19 +14,19 @@ public class EffectTests
 		var parent = new GameObject("parent").AddComponent<RectTransform>();
 		parent.localScale = Vector3.one * 2;
 		// the path is under the VFX root unless asked otherwise; what is loaded is a copy, and the prefab stays bare
-		Assert.Null(vfx.LoadVFXSync<VFXffect>(VFXManager.Empty_VFXffect, true));
-		VFXffect loaded = vfx.LoadVFXSync<VFXffect>(VFXManager.Empty_VFXffect, false);
-		Assert.Null(((GameObject)Resources.Load(VFXManager.Empty_VFXffect)).GetComponent<VFXffect>());
+		Assert.Null(vfx.LoadVFXSync<VFXEffect>(VFXManager.Empty_VFXEffect, true));
+		VFXEffect loaded = vfx.LoadVFXSync<VFXEffect>(VFXManager.Empty_VFXEffect, false);
+		Assert.Null(((GameObject)Resources.Load(VFXManager.Empty_VFXEffect)).GetComponent<VFXEffect>());
 		// a copy of an object that carries its effect plays its own particles
-		VFXffect copy = Object.Instantiate(loaded.gameObject).GetComponent<VFXffect>();
+		VFXEffect copy = Object.Instantiate(loaded.gameObject).GetComponent<VFXEffect>();
 		copy.Play(true, true, true);
 		Assert.True(copy.GetComponent<ParticleSystem>().isPlaying);
 		Assert.False(loaded.GetComponent<ParticleSystem>().isPlaying);
 		vfx.Unload(loaded);
 		Object.Destroy(copy.gameObject);
-		uint id = vfx.PlayAt(VFXManager.Empty_VFXffect, parent, new Vector3(10, 20, 0), 5, 2, 3);
-		uint other = vfx.PlayAt(VFXManager.Empty_VFXffect, parent, Vector3.zero, 0, 2);
-		var effect = (VFXffect)vfx.Get(id);
+		uint id = vfx.PlayAt(VFXManager.Empty_VFXEffect, parent, new Vector3(10, 20, 0), 5, 2, 3);
+		uint other = vfx.PlayAt(VFXManager.Empty_VFXEffect, parent, Vector3.zero, 0, 2);
+		var effect = (VFXEffect)vfx.Get(id);
 		Assert.NotEqual(0u, id);
 		Assert.Equal(parent, effect.transform.parent);
 		Assert.Equal(new Vector3(10, 20, 0), effect.transform.localPosition);
@@ -44,7 +44,7 @@ public class EffectTests
 		Assert.Null(vfx.Get(other));
 		Assert.False(effect);
 
-		uint a = vfx.PlayAt(VFXManager.Empty_VFXffect, parent, Vector3.zero), b = vfx.PlayAt(VFXManager.Empty_VFXffect, parent, Vector3.zero);
+		uint a = vfx.PlayAt(VFXManager.Empty_VFXEffect, parent, Vector3.zero), b = vfx.PlayAt(VFXManager.Empty_VFXEffect, parent, Vector3.zero);
 		Assert.NotEqual(a, b);
 		Assert.True(vfx.Unload(a));
 		Assert.Null(vfx.Get(a).transform.parent);

@@ -67,7 +67,7 @@ namespace PelroTo
 		}
 	}
 
-	public class VFXffect : VFXBase
+	public class VFXEffect : VFXBase
 	{
 		public void SetScaleSize(float scaleSize)
 		{

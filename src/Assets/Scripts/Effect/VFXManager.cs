@@ -11,7 +11,7 @@ public class VFXManager : Singleton<VFXManager>
 	public const string SecondaryRoot = "Prefab"; // Root path after each prefab path
 
 	public const string Empty_VFXEffectTraction = "Default/PlaceHolder/PlaceHolder_VFXEffectTraction"; //占位特效路径
-	public const string Empty_VFXffect = "Default/PlaceHolder/PlaceHolder_VFXffect"; //占位特效路径
+	public const string Empty_VFXEffect = "Default/PlaceHolder/PlaceHolder_VFXEffect"; //占位特效路径
 	public const string Empty_VFXMissile = "Default/PlaceHolder/PlaceHolder_VFXMissile"; // 占位弹道特效路径
 
 	public const int DefaultMaxVFXNum_Min = 10; //建立的默认最大粒子数量（超过的就淘汰掉）
@@ -171,7 +171,7 @@ public class VFXManager : Singleton<VFXManager>
 	{
 		uint vfxId = 0;
 
-		VFXffect vfx = this.LoadVFXSync<VFXffect>(prefabPath); //同步加载
+		VFXEffect vfx = this.LoadVFXSync<VFXEffect>(prefabPath); //同步加载
 
 		if (vfx != null)
 		{
