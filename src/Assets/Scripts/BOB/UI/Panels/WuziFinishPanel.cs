@@ -19,9 +19,9 @@ public class FinishPanel : UI.UIScene
 
 		rootTransform.Find("Image/btn").GetComponent<Button>().onClick.AddListener(BtnClick);
 
-        var img = rootTransform.Find("Image/Text").GetComponent<Text>();
+        var txt = rootTransform.Find("Image/Text").GetComponent<Text>();
             var wuziScene = Singleton<UI.UIManager>.Instance.FindScene<WuziMain>();
-        img.text = wuziScene.isBlackWin ? "黑棋获胜，\n白棋不服！" : "白棋获胜，\n黑棋不服！";
+        txt.text = wuziScene.isBlackWin ? "黑棋获胜，\n白棋不服！" : "白棋获胜，\n黑棋不服！";
 
     }
 

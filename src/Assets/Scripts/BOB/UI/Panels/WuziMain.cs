@@ -80,12 +80,12 @@ public class WuziMain : UI.UIScene
 				transChessNow.localPosition = Vector3.one * 9999;
 
 				blackChessPos = goBlackChess.transform.localPosition;
-				var _s = goWhiteChess.transform.localPosition;
-				cellWidth = (_s.x - blackChessPos.x)/14;
-				cellHeight = (blackChessPos.y - _s.y)/14;
+				var _whiteChessPos = goWhiteChess.transform.localPosition;
+				cellWidth = (_whiteChessPos.x - blackChessPos.x)/14;
+				cellHeight = (blackChessPos.y - _whiteChessPos.y)/14;
 
 				arrCellData = new int[ROW_NUM][];
-				for (int i = 0; i < 15; i++)
+				for (int i = 0; i < ROW_NUM; i++)
 				{
 					arrCellData[i] = new int[COL_NUM];
 				}
@@ -158,9 +158,9 @@ public class WuziMain : UI.UIScene
 		    listWhiteChess[i].gameObject.SetActive(false);
 	    }
 
-	    for (int i = 0; i < 15; i++)
+	    for (int i = 0; i < ROW_NUM; i++)
 	    {
-		    for (int j = 0; j < 15; j++)
+		    for (int j = 0; j < COL_NUM; j++)
 		    {
 			    arrCellData[i][j] = 0;
 		    }
@@ -183,7 +183,7 @@ public class WuziMain : UI.UIScene
 		_pos = _pos - blackChessPos - imgCellPos;
 		int col = (int)Math.Round(_pos.x / cellWidth);
 		int row = -(int)Math.Round(_pos.y / cellHeight);
-        if (col >= 0 && row >= 0 && col < 15 && row < 15 && arrCellData[row][col] == 0)
+        if (col >= 0 && row >= 0 && col < COL_NUM && row < ROW_NUM && arrCellData[row][col] == 0)
 		{
 			arrCellData[row][col] = isBlackTurn ? 1 : 2;
 
@@ -264,36 +264,36 @@ public class WuziMain : UI.UIScene
     {
 	    var count = 1;
 	    var _data = listTurnData[currTurnIndex - 1];
-	    int _i = _data.row;
-	    int _j = _data.col;
-	    int _o = _data.row;
-	    int _p = _data.col;
-	    var _b = false;
-	    var _b2 = false;
+	    int _forwardRow = _data.row;
+	    int _forwardCol = _data.col;
+	    int _backRow = _data.row;
+	    int _backCol = _data.col;
+	    var _forwardEnd = false;
+	    var _backEnd = false;
 	    do
 	    {
-		    _i += dirRow;
-		    _j += dirCol;
-		    if (!_b && _i < COL_NUM && _i >= 0 && _j < ROW_NUM && _j >= 0 && arrCellData[_i][_j] == _data.type)
+		    _forwardRow += dirRow;
+		    _forwardCol += dirCol;
+		    if (!_forwardEnd && _forwardRow < ROW_NUM && _forwardRow >= 0 && _forwardCol < COL_NUM && _forwardCol >= 0 && arrCellData[_forwardRow][_forwardCol] == _data.type)
 		    {
 			    count++;
 		    }
 		    else
 		    {
-			    _b = true;
+			    _forwardEnd = true;
 		    }
-		    _o -= dirRow;
-		    _p -= dirCol;
-		    if (!_b2 && _o < COL_NUM && _o >= 0 && _p < ROW_NUM && _p >= 0 && arrCellData[_o][_p] == _data.type)
+		    _backRow -= dirRow;
+		    _backCol -= dirCol;
+		    if (!_backEnd && _backRow < ROW_NUM && _backRow >= 0 && _backCol < COL_NUM && _backCol >= 0 && arrCellData[_backRow][_backCol] == _data.type)
 		    {
 			    count++;
 		    }
 		    else
 		    {
-			    _b2 = true;
+			    _backEnd = true;
 		    }
 
-	    } while (!_b || !_b2);
+	    } while (!_forwardEnd || !_backEnd);
 
 	    return count >= 5;
     }
