@@ -269,8 +269,7 @@ namespace PelroTo
 		{
 			if (maxParticles > 1) // 大于1则表示取概率
 			{
-				int result = Mathf.Clamp((int)(density * maxParticles), 1, maxParticles);
-				return result;
+				return Mathf.Clamp((int)(density * maxParticles), 1, maxParticles);
 			}
 			else
 				return maxParticles; // 小于等于1则直接返回

@@ -5,7 +5,7 @@ public class BallDrawer : MonoBehaviour
     private const int SECTOR_NUM = 120;
     private const int SECTOR_HALF_NUM = 60;
     private const int SECTOR_HALF_PIA_NUM = 60;
-    private const int SECTOR_HALF_ANGLE = 3;
+    private const int SECTOR_ANGLE = 3;
 
     private Mesh mesh;
     private MeshFilter meshFilter;
@@ -51,8 +51,7 @@ public class BallDrawer : MonoBehaviour
 	    mesh.hideFlags = HideFlags.None;
 	    meshFilter.mesh = mesh;
 
-			Material m = Resources.Load("Material/Ball") as Material;
-			meshRenderer.material = m;
+			meshRenderer.material = Resources.Load("Material/Ball") as Material;
 
     }
 
@@ -65,23 +64,23 @@ public class BallDrawer : MonoBehaviour
 	    meshVerts = new Vector3[SECTOR_NUM * 2 + 1];
 	    meshIndices = new int[SECTOR_NUM * 3];
 	    meshUVs = new Vector2[meshVerts.Length];
-		int _t = 0;
+		int _triangleStart = 0;
 	    for (int i = 0; i < SECTOR_HALF_NUM * 2; i++)
 	    {
-		    _t = i * 3;
-		    meshIndices[_t] = 0;
-		    meshIndices[_t + 1] = i == SECTOR_HALF_NUM * 2 - 1 ? 1 : i + 2;
-		    meshIndices[_t + 2] = i + 1;
+		    _triangleStart = i * 3;
+		    meshIndices[_triangleStart] = 0;
+		    meshIndices[_triangleStart + 1] = i == SECTOR_HALF_NUM * 2 - 1 ? 1 : i + 2;
+		    meshIndices[_triangleStart + 2] = i + 1;
 	    }
 
 	    Vector3 _center = Vector3.one * 0.5f;
 	    meshUVs[0] = _center;
 		for (int i = 0; i < SECTOR_HALF_PIA_NUM; i++)
 		{
-			Vector3 _t2 = MathUtil.RotateRound(Vector3.up, i * SECTOR_HALF_ANGLE);
-			_t2 = _t2.normalized * 0.5f;
-			meshUVs[i + 1] = _t2 + _center;
-			meshUVs[i + SECTOR_HALF_PIA_NUM + 1] = -_t2 + _center;
+			Vector3 _uvDir = MathUtil.RotateRound(Vector3.up, i * SECTOR_ANGLE);
+			_uvDir = _uvDir.normalized * 0.5f;
+			meshUVs[i + 1] = _uvDir + _center;
+			meshUVs[i + SECTOR_HALF_PIA_NUM + 1] = -_uvDir + _center;
 	    }
     }
 
@@ -89,7 +88,7 @@ public class BallDrawer : MonoBehaviour
     {
 	    for (int i = 0; i < SECTOR_NUM; i++)
 	    {
-		    var _angle = i * SECTOR_HALF_ANGLE + xuanzhuan;
+		    var _angle = i * SECTOR_ANGLE + xuanzhuan;
 
 		    Vector3 _dir = MathUtil.RotateRound(Vector3.up, _angle);
 		    _dir.x *= yabianxishu * radius;
