@@ -95,12 +95,12 @@ public class BallDrawer : MonoBehaviour
 		    _dir.y *= (2 - yabianxishu) * radius;
 		    _dir = MathUtil.RotateRound(_dir, xuanzhuan);
 
-		    var _k = i + 1;
-		    if (_k > SECTOR_NUM)
+		    var _vertIndex = i + 1;
+		    if (_vertIndex > SECTOR_NUM)
 		    {
-			    _k -= SECTOR_NUM;
+			    _vertIndex -= SECTOR_NUM;
 		    }
-		    meshVerts[_k] = _dir;
+		    meshVerts[_vertIndex] = _dir;
 	    }
     }
 
