@@ -16,15 +16,20 @@ public static class AdMobUtil
 		rewardAd.OnAdFailedToLoad += HandleRewardFailedToLoad;
 		rewardAd.OnAdRewarded += HandleRewardRewarded;
 
-		interstitialAd = new InterstitialAd(interstitialUnitId);
-		interstitialAd.OnAdFailedToLoad += HandleInterstitialOnAdFailedToLoad;
-		interstitialAd.OnAdClosed += HandleInterstitialOnAdClosed;
+		CreateInterstitial();
 
 		bannerAd = new BannerView(bannerUnitId, AdSize.Banner, AdPosition.Bottom);
 		bannerAd.OnAdFailedToLoad += HandleBannerOnAdFailedToLoad;
 
 	    RequestInterstitial();
 	    RequestBanner();
+	}
+
+	private static void CreateInterstitial()
+	{
+		interstitialAd = new InterstitialAd(interstitialUnitId);
+		interstitialAd.OnAdFailedToLoad += HandleInterstitialOnAdFailedToLoad;
+		interstitialAd.OnAdClosed += HandleInterstitialOnAdClosed;
 	}
 
 	public static void SetBannerShow(bool show)
@@ -110,9 +115,7 @@ public static class AdMobUtil
     private static void HandleInterstitialOnAdClosed(object sender, EventArgs args)
     {
 	    interstitialAd.Destroy();
-	    interstitialAd = new InterstitialAd(interstitialUnitId);
-	    interstitialAd.OnAdFailedToLoad += HandleInterstitialOnAdFailedToLoad;
-	    interstitialAd.OnAdClosed += HandleInterstitialOnAdClosed;
+	    CreateInterstitial();
 	    RequestInterstitial();
     }
 
